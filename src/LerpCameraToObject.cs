@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class LerpCameraToObject : MonoBehaviour
+{
+    public GameObject Player;
+    public float Speed = 15f;
+    public Vector3 Distance = new Vector3(5, 5, 5);
+
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void LateUpdate()
+    {
+
+        Vector3 newCam = Player.transform.position;
+        // The camera snaps to the player plus Distance every frame, with no smoothing.
+        transform.position = newCam + Distance;
+
+    }
+}
