@@ -1,5 +1,4 @@
 using GameBase;
-using TPC.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
@@ -81,7 +80,7 @@ public class CharacterSelectionMenu : MonoBehaviour
         else if (UserPrefs.totalCoins >= Characters[currentCharacterIndex].Price)
         {
             // Price is a float and the cast truncates, e.g. 99.9 deducts 99.
-            UserPrefs.totalCoins -= (int)Characters[currentCharacterIndex].Price;
+            CoinsManager.instance.DeductCoins((int)Characters[currentCharacterIndex].Price);
             // Unlocking is stored by page position while listeners read by their Index, so each
             // Index must equal its page.
             UserPrefs.charactersUnlockArray[currentCharacterIndex] = true;

@@ -226,7 +226,7 @@ namespace FlippyBike
                 {
                     // Landing on a Jump-tagged surface while airborne drops the spin count and
                     // disarms flip detection.
-                    if (groundCheck.collider.CompareTag("Jump") && isAirborne)
+                    if (groundCheck.collider.CompareTag("Jump") && AirBorne)
                     {
                         spins = 0;
                         Debug.Log("From Air to Jump");

@@ -79,7 +79,7 @@ namespace GameBase
             if (result)
             {
                 SoundManager.instance.PlaySound(SoundState.PopupSound);
-                if (package == "com.ralvilia.bikeflip.tophero.noads")
+                if (package == Constants.InApp_RemoveAds)
                 {
                     Debug.Log("Package 1");
                     UserPrefs.isIgnoreAds = true;

@@ -4,7 +4,6 @@ using FlippyBike;
 using System.Collections.Generic;
 using TPC.CameraScripts;
 using GameBase;
-using DG.Tweening;
 
 [System.Serializable]
 public class LevelSet

@@ -1,4 +1,3 @@
-using AppAdvisory.ads;
 using AppAdvisory.social;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,8 +1,4 @@
-using AppAdvisory.ads;
-using Candlelight;
 using GameBase;
-using I2.Loc;
-using P31.RestKit;
 using TPC.CameraScripts;
 using UnityEngine;
 using UnityEngine.UI;

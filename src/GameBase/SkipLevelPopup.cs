@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using static AppAdvisory.ads.AdsConstants;
 
 namespace GameBase
 {

@@ -1,0 +1,79 @@
+// Stand-in for the Unity player's side: what the host program and the tests drive the engine with.
+using System;
+using System.Collections.Generic;
+using UnityEngine.UI;
+
+namespace UnityEngine
+{
+    public static class Host
+    {
+        public static Action<string> Output = Console.WriteLine;
+        public static bool QuitRequested;
+
+        public static void Reset() => Engine.Reset();
+
+        public static void SetPlayerSettings(string productName, string companyName, string version)
+        {
+            Application.productName = productName;
+            Application.companyName = companyName;
+            Application.version = version;
+        }
+
+        public static void RegisterLayer(int layer, string name) => LayerMask.names[name] = layer;
+        public static void RegisterScene(string name, Action build) => Engine.scenes.Add((name, build));
+
+        // Everything made inside `build` is a template outside any scene.
+        public static GameObject Prefab(string resourcePath, Func<GameObject> build)
+        {
+            Engine.tmpl++;
+            try
+            {
+                var g = build();
+                Resources.map[resourcePath] = g;
+                return g;
+            }
+            finally
+            {
+                Engine.tmpl--;
+            }
+        }
+
+        public static void LoadFirstScene() => Engine.Load(0);
+
+        public static void Step(int frames = 1)
+        {
+            for (int i = 0; i < frames; i++)
+                Engine.Frame();
+        }
+
+        public static void Wait(float seconds) => Step((int)Math.Ceiling(seconds / 0.02 - 1e-3));
+        public static void HoldMouse(bool held) => Input.mouse = held;
+        public static void PressKey(KeyCode key) => Input.down.Add(key);
+        public static void SetAxis(string name, float value) => Input.axes[name] = value;
+
+        public static bool Click(string name)
+        {
+            Button b = null;
+            foreach (var x in Buttons())
+                if (x.name == name && x.interactable && (b is null || x.id > b.id))
+                    b = x;
+            if (b is not null)
+                Engine.Guard(b.onClick.Invoke);
+            return b is not null;
+        }
+
+        public static bool Drag(float dx)
+        {
+            var s = Object.ActiveComponents<ScrollRect>().Find(x => x.en && x.content);
+            if (s is null)
+                return false;
+            s.content.anchoredPosition += new Vector2(dx, 0);
+            s.velocity = new Vector2(dx / 0.02f, 0);
+            s.dragged = true;
+            return true;
+        }
+
+        public static List<Text> Texts() => Object.ActiveComponents<Text>().FindAll(t => t.en);
+        public static List<Button> Buttons() => Object.ActiveComponents<Button>().FindAll(b => b.en);
+    }
+}
