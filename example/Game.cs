@@ -1,6 +1,9 @@
 // Registers what the Unity player's build holds: player settings, layers, the scenes in build order and the prefabs.
+using System.Runtime.CompilerServices;
 using GameBase;
 using UnityEngine;
+
+[assembly: InternalsVisibleTo("tests")]
 
 static class Game
 {

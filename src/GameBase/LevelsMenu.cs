@@ -70,7 +70,8 @@ namespace GameBase
 
         private void OnDisable()
         {
-            instance = null;
+            if (instance == this)
+                instance = null;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Tapdaq ad network: ads load on the next frame and "show" as a printed line; no real ads.
+// Stand-in for the Tapdaq ad network: ads load on the next frame (a rewarded one at start and after each shown) and "show" as a printed line; no real ads.
 using System;
 using UnityEngine;
 
@@ -9,6 +9,12 @@ public class TapdaqManager : MonoBehaviour
     public bool IsRewardedAdLoaded { get; private set; }
     public bool IsInterstitialLoaded { get; private set; }
     public event Action RewardedAvailabilityChanged;
+
+    // Like the network's SDK, a rewarded video is fetched at start and again after each one shown.
+    void Start()
+    {
+        LoadRewardedVideo();
+    }
 
     public void LoadInterstitial()
     {
@@ -35,6 +41,7 @@ public class TapdaqManager : MonoBehaviour
         {
             Debug.Log("Ad: rewarded video shown");
             SetRewarded(false);
+            rewardedLoading = true;
             onRewarded?.Invoke();
         }
     }

@@ -401,8 +401,12 @@ namespace UnityEngine
                     return map.TryGetValue(o, out var c) ? c : o;
                 case Delegate d:
                     Delegate r = null;
+                    // A listener's target (a component, or the closure of a call with arguments) is re-pointed like a persistent call's.
                     foreach (var x in d.GetInvocationList())
-                        r = Delegate.Combine(r, x.Target is Object t && map.TryGetValue(t, out var n) ? Delegate.CreateDelegate(d.GetType(), n, x.Method) : x);
+                    {
+                        var n = Copy(x.Target, map);
+                        r = Delegate.Combine(r, n == x.Target ? x : Delegate.CreateDelegate(d.GetType(), n, x.Method));
+                    }
                     return r;
                 case Array a:
                     var b = (Array)a.Clone();
@@ -417,6 +421,13 @@ namespace UnityEngine
                     return nl;
             }
             var ty = v.GetType();
+            if (ty.IsClass && ty.IsDefined(typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute), false))
+            {
+                var k = Activator.CreateInstance(ty, true);
+                foreach (var f in ty.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    f.SetValue(k, Copy(f.GetValue(v), map));
+                return k;
+            }
             if (ty.IsPrimitive || ty.IsEnum || !Ser(ty))
                 return v;
             var copy = ty.IsValueType ? v : Activator.CreateInstance(ty, true);
