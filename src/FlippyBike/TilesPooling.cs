@@ -51,7 +51,7 @@ namespace FlippyBike
 
 				try
 				{
-					GamePlayManager.instance.RevivePoint = nextTile.GetComponentInChildren<TilesPooling>().FirstRevivePoint;
+					GamePlayManager.instance.RevivePoint = nextTile.GetComponentInChildren<TilesPooling>(true).FirstRevivePoint;
 				}
 				catch (System.Exception)
 				{

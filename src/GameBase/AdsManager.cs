@@ -87,6 +87,7 @@ namespace GameBase
                     break;
                 case GameState.ReviveMenu:
                     GamePlayManager.instance.RevivePlayer();
+                    GameManager.instance.ReturnToPreviousSavedState();
                     break;
                 case GameState.OfflineRewardPopup:
                     CoinsManager.instance.AddCoins(CoinsManager.instance.OfflineCoins * 2);

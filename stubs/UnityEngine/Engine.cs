@@ -156,18 +156,24 @@ namespace UnityEngine
             _ => frame > c.frame
         };
 
-        internal static void Frame()
+        // Start, once, for every running script that has not had it.
+        internal static void Starts()
         {
-            frame++;
-            Time.dt = 0.02f * Time.timeScale;
-            now += Time.dt;
-            acc += Time.dt;
             foreach (var m in Scripts())
                 if (m.running && !m.started)
                 {
                     m.started = true;
                     Msg(m, "Start", null);
                 }
+        }
+
+        internal static void Frame()
+        {
+            frame++;
+            Time.dt = 0.02f * Time.timeScale;
+            now += Time.dt;
+            acc += Time.dt;
+            Starts();
             for (; acc >= Time.fixedDeltaTime - 1e-6; acc -= Time.fixedDeltaTime)
             {
                 inFixed = true;
@@ -459,7 +465,7 @@ namespace UnityEngine
             Input.down.Clear();
             Input.axes.Clear();
             LayerMask.Reset();
-            Physics.gravity = new Vector3(0, -9.81f, 0);
+            Physics.ResetState();
             PlayerPrefs.d = null;
             Host.QuitRequested = false;
         }

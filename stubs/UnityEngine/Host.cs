@@ -51,8 +51,10 @@ namespace UnityEngine
         public static void PressKey(KeyCode key) => Input.down.Add(key);
         public static void SetAxis(string name, float value) => Input.axes[name] = value;
 
+        // As Unity's event system taps from within a frame, a script made in the last frame has had its Start.
         public static bool Click(string name)
         {
+            Engine.Starts();
             Button b = null;
             foreach (var x in Buttons())
                 if (x.name == name && x.interactable && (b is null || x.id > b.id))

@@ -23,19 +23,19 @@ namespace UnityEngine
 
     public struct JointSpring
     {
-        public float spring, damper, targetPosition;
+        public float spring, damper;
     }
 
     public struct WheelFrictionCurve
     {
-        public float extremumSlip, extremumValue, asymptoteSlip, asymptoteValue, stiffness;
+        public float extremumSlip;
     }
 
     public struct WheelHit
     {
         public Collider collider;
         public Vector3 point, normal;
-        public float force, forwardSlip, sidewaysSlip;
+        public float forwardSlip, sidewaysSlip;
     }
 
     public static partial class Physics
@@ -51,8 +51,6 @@ namespace UnityEngine
                 ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
             }
         }
-
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => ignored[layer1, layer2];
 
         internal static void ResetState()
         {
@@ -308,7 +306,7 @@ namespace UnityEngine
             set => constraints = value ? constraints | RigidbodyConstraints.FreezeRotation : constraints & ~RigidbodyConstraints.FreezeRotation;
         }
 
-        public Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
+        internal Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -360,7 +358,7 @@ namespace UnityEngine
             {
                 if (s.col is WheelCollider w && ReferenceEquals(s.rb, this) && w.grounded)
                 {
-                    w.Push(this, com, dt, ref lift, floors);
+                    w.Push(this, com, ref lift, floors);
                 }
             }
             velocity += (useGravity ? Physics.gravity : Vector3.zero) * dt + accel * dt + deltaV;
@@ -436,17 +434,16 @@ namespace UnityEngine
     public class WheelCollider : Collider
     {
         public Vector3 center;
-        public float radius = 0.5f, suspensionDistance = 0.3f, motorTorque, brakeTorque, steerAngle;
-        public JointSpring suspensionSpring = new JointSpring { spring = 35000, damper = 4500, targetPosition = 0.5f };
-        public WheelFrictionCurve forwardFriction = new WheelFrictionCurve { extremumSlip = 0.4f, extremumValue = 1, asymptoteSlip = 0.8f, asymptoteValue = 0.5f, stiffness = 1 };
-        public WheelFrictionCurve sidewaysFriction = new WheelFrictionCurve { extremumSlip = 0.2f, extremumValue = 1, asymptoteSlip = 0.5f, asymptoteValue = 0.75f, stiffness = 1 };
+        public float radius = 0.5f, suspensionDistance = 0.3f, motorTorque, steerAngle;
+        public JointSpring suspensionSpring = new JointSpring { spring = 35000, damper = 4500 };
+        public WheelFrictionCurve forwardFriction = new WheelFrictionCurve { extremumSlip = 0.4f };
+        public WheelFrictionCurve sidewaysFriction = new WheelFrictionCurve { extremumSlip = 0.2f };
         internal bool grounded;
         WheelHit hit;
         float dist, compression, compressionSpeed, spin, turns;
         Vector3 middle, fwd, side, pointVelocity;
 
         public float rpm => turns;
-        public bool isGrounded => grounded;
 
         public bool GetGroundHit(out WheelHit wheelHit)
         {
@@ -494,15 +491,14 @@ namespace UnityEngine
         }
 
         // Spring, damper, grip and drive of a grounded wheel; a wheel sunk past its radius lifts the body out.
-        internal void Push(Rigidbody rb, Vector3 com, float dt, ref Vector3 lift, List<Vector3> floors)
+        internal void Push(Rigidbody rb, Vector3 com, ref Vector3 lift, List<Vector3> floors)
         {
             Vector3 n = hit.normal;
-            hit.force = Mathf.Max(0, suspensionSpring.spring * compression + suspensionSpring.damper * compressionSpeed);
-            rb.AddForce(n * hit.force);
-            rb.AddTorque(Vector3.Cross(middle - com, n * hit.force));
+            Vector3 push = n * Mathf.Max(0, suspensionSpring.spring * compression + suspensionSpring.damper * compressionSpeed);
+            rb.AddForce(push);
+            rb.AddTorque(Vector3.Cross(middle - com, push));
             rb.AddForce(side * (-0.5f * Vector3.Dot(pointVelocity, side)), ForceMode.VelocityChange);
-            float vf = Vector3.Dot(pointVelocity, fwd), brake = Mathf.Min(brakeTorque / radius, Mathf.Abs(vf) * rb.mass / dt);
-            rb.AddForce(fwd * (motorTorque / radius - Mathf.Sign(vf) * brake));
+            rb.AddForce(fwd * (motorTorque / radius));
             if (dist < radius)
             {
                 floors.Add(n);
