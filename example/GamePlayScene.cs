@@ -82,9 +82,8 @@ static class GamePlayScene
         Make.Obj("Sun", null, typeof(Light), typeof(LerpCameraToObject)).GetComponent<LerpCameraToObject>().Player = cam;
         Make.Obj("FuelFormula", null, typeof(FuelFormula));
         var burst = Make.Obj("CoinBurst", hud.transform, typeof(RectTransform), typeof(spawner)).GetComponent<spawner>();
-        burst.obj = Make.Image("BurstCoin", burst.transform).gameObject;
-        burst.obj.AddComponent<GiveLerp>();
-        burst.obj.SetActive(false);
+        // The coin is a prefab: clones of an inactive scene object would stay inactive and never fly.
+        burst.obj = Host.Prefab("BurstCoin", () => Make.Image("BurstCoin", null).gameObject.AddComponent<GiveLerp>().gameObject);
         burst.target = Make.Image("CoinIcon", hud.transform).transform;
         burst.gameObject.SetActive(false);
     }
