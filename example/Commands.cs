@@ -13,7 +13,19 @@ static class Commands
         if (parts.Length == 0)
             return;
         string arg = parts.Length > 1 ? parts[1].Trim() : "";
-        switch (parts[0])
+        try
+        {
+            Do(parts[0], arg);
+        }
+        catch (Exception e) when (e is FormatException || e is ArgumentException)
+        {
+            Host.Output("bad argument for " + parts[0] + ": " + arg);
+        }
+    }
+
+    static void Do(string command, string arg)
+    {
+        switch (command)
         {
             case "wait":
                 Host.Wait(Number(arg));
@@ -45,7 +57,7 @@ static class Commands
                 Host.QuitRequested = true;
                 break;
             default:
-                Host.Output("unknown command " + parts[0]);
+                Host.Output("unknown command " + command);
                 break;
         }
     }

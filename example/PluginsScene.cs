@@ -80,7 +80,9 @@ static class PluginsScene
         {
             Make.Text("Hint", t, "Tap to ride");
             Buttons(t, ("Play", m.Next), ("Vehicles", m.Vehicles_Button), ("Characters", m.Characters_Button), ("Settings", m.ShowSettings),
-                ("Leaderboard", m.ShowLeaderboard), ("Facebook", m.FB), ("Twitter", m.Twitter), ("Privacy", m.PrivacyPolicy));
+                ("Leaderboard", m.ShowLeaderboard), ("Facebook", m.FB), ("Twitter", m.Twitter), ("Privacy", m.PrivacyPolicy),
+                ("Invite", () => SocialManager.instance.FacebookInvite()), ("AppRequest", () => SocialManager.instance.FacebookGameRequest()),
+                ("Friends", () => SocialManager.instance.GetFriendsPlayingThisGame()), ("Logout", () => SocialManager.instance.FacebookLogout()));
             m.removeAdsButton = Make.Button("RemoveAds", t, m.RemoveAdsInApp).gameObject;
             m.priceTag = Make.Text("PriceTag", m.removeAdsButton.transform, "$1.99").gameObject;
         });

@@ -234,6 +234,10 @@ public class MenuJobTests : GameTest
     public void Social_ShareLogsInAndSharesTheBestTweetAndTheOtherFacebookCalls()
     {
         Launch(() => UserPrefs.BestDistance = 812);
+        Run("click AppRequest", "click Invite", "click Friends");
+        Assert.True(Logged("FB: app request \"Awesome Game\""));
+        Assert.True(Logged("FB: app invite https://play.google.com/"));
+        Assert.True(Logged("FB: graph GET /me/friends"));
         GameManager.instance.ChangeGameState(GameState.NewBestScorePopup);
         Assert.Equal("812m", TextOf("BestScore"));
         Run("click Facebook", "click Twitter");
@@ -241,12 +245,6 @@ public class MenuJobTests : GameTest
         Assert.True(Logged("\"I just scored 812\""));
         Assert.True(Logged("GA design: FB:ShareLink:PostID"));
         Assert.True(Logged("OpenURL: http://twitter.com/intent/tweet?text=I+just+scored+812+in+this+game"));
-        SocialManager.instance.FacebookGameRequest();
-        SocialManager.instance.FacebookInvite();
-        SocialManager.instance.GetFriendsPlayingThisGame();
-        Assert.True(Logged("FB: app request \"Awesome Game\""));
-        Assert.True(Logged("FB: app invite https://play.google.com/"));
-        Assert.True(Logged("FB: graph GET /me/friends"));
     }
 
     [Fact]

@@ -182,6 +182,8 @@ public class RideRuleTests : RideTest
         void Watch(GameState state)
         {
             Popup(state);
+            ads.LoadRewardedVideo();
+            Run("wait 0.02");
             ads.ShowRewardedVideo();
             Run("wait 0.02");
         }
@@ -202,6 +204,8 @@ public class RideRuleTests : RideTest
         Watch(GameState.LevelOutOfTimePopup);
         Assert.Equal("14", TextOf("CoinsEarned"));
         Popup(GameState.SkipLevelPopup);
+        ads.LoadRewardedVideo();
+        Run("wait 0.02");
         ads.ShowRewardedVideo();
         ads.ShowRewardedVideo();
         Assert.Equal((4, 4), (UserPrefs.currentLevel, UserPrefs.levelUnlockArray[0]));

@@ -1,4 +1,4 @@
-// Stand-in for the Tapdaq ad network: ads load on the next frame (a rewarded one at start and after each shown) and "show" as a printed line; no real ads.
+// Stand-in for the Tapdaq ad network: ads load on the next frame (a rewarded one also at start) and "show" as a printed line; no real ads.
 using System;
 using UnityEngine;
 
@@ -10,7 +10,7 @@ public class TapdaqManager : MonoBehaviour
     public bool IsInterstitialLoaded { get; private set; }
     public event Action RewardedAvailabilityChanged;
 
-    // Like the network's SDK, a rewarded video is fetched at start and again after each one shown.
+    // Like the network's SDK, a rewarded video is fetched at start.
     void Start()
     {
         LoadRewardedVideo();
@@ -41,7 +41,6 @@ public class TapdaqManager : MonoBehaviour
         {
             Debug.Log("Ad: rewarded video shown");
             SetRewarded(false);
-            rewardedLoading = true;
             onRewarded?.Invoke();
         }
     }
