@@ -69,6 +69,7 @@ public class MenuRuleTests : GameTest
         Run("click Later");
         Assert.Equal(GameState.LevelFailPopup, State);
         Assert.True(Shows("Level Failed"));
+        UserPrefs.currentLevel = 4;
         Assert.Equal(GameState.LevelFailPopup, RunEnd(GameState.GamePlay, GameState.LevelFailPopup));
         UserPrefs.currentLevel = 5;
         UserPrefs.hasRated = true;

@@ -304,7 +304,7 @@ public class RideJobTests : RideTest
         Assert.Equal(cam.transform.position + new Vector3(5, 5, 5), At("Sun"));
         Assert.InRange(Bike.fWheel.localPosition.y, -0.26f, -0.2f);
         Run("wait 1");
-        Assert.InRange(Bike.fWheel.localPosition.y, -0.3f, -0.27f);
+        Assert.InRange(Bike.fWheel.localPosition.y, -0.295f, -0.27f);
         var formula = Find<FuelFormula>();
         formula.Check = true;
         Run("wait 0.02");
@@ -316,6 +316,6 @@ public class RideJobTests : RideTest
         Assert.Equal(25, coins.Length);
         float far = coins.Max(c => Vector3.Distance(c.transform.position, burst.target.position));
         Run("wait 1");
-        Assert.True(coins.Max(c => Vector3.Distance(c.transform.position, burst.target.position)) < far * 0.5f);
+        Assert.True(coins.Max(c => Vector3.Distance(c.transform.position, burst.target.position)) < far * 0.3f);
     }
 }

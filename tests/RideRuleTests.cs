@@ -73,6 +73,9 @@ public class RideRuleTests : RideTest
         Assert.Equal("40", TextOf("Coins"));
         Assert.Equal(4, PlayerPrefs.GetInt("TOTALFLIPS"));
         Assert.False(Logged("Combo"));
+        Ride(4, () => Bike.isGrounded);
+        Ride(0.1f);
+        Assert.Equal(0, Bike.spins);
     }
 
     [Fact]
@@ -84,6 +87,9 @@ public class RideRuleTests : RideTest
         Run("wait 0.8");
         Assert.Equal(1, Bike.Consecutive_Perfect_Landings);
         Assert.Equal(fuel + 2, Bike.fuelAmount, 3);
+        Bike.transform.position += Vector3.up * 2;
+        Run("wait 1");
+        Assert.Equal(1, Bike.Consecutive_Perfect_Landings);
         Ride(4, () => Bike.transform.position.z > 150);
         Assert.Equal(1, Bike.Consecutive_Perfect_Landings);
         Ride(6, () => Bike.transform.position.z > 240 && Bike.isGrounded);
@@ -112,6 +118,7 @@ public class RideRuleTests : RideTest
         Run("hold 0.5", "wait 1");
         Assert.Equal(z, Bike.transform.position.z);
         Assert.Single(Log, l => l == "Show OOG");
+        Assert.Equal(GameState.GamePlay, State);
     }
 
     [Fact]
