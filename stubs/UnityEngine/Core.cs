@@ -125,7 +125,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type t) => comps.Find(t.IsInstanceOfType);
         public T GetComponent<T>() => comps.OfType<T>().FirstOrDefault();
-        public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -173,7 +172,6 @@ namespace UnityEngine
         public override string name { get => go.nm; set => go.nm = value; }
         public bool CompareTag(string t) => go.tag == t;
         public T GetComponent<T>() => go.GetComponent<T>();
-        public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
@@ -194,8 +192,6 @@ namespace UnityEngine
                 Engine.Sync(this);
             }
         }
-
-        public bool isActiveAndEnabled => en && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -227,7 +223,6 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
         public Vector3 up => rotation * Vector3.up;
         public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 right => rotation * Vector3.right;
         public Transform parent { get => par; set => SetParent(value); }
         public int childCount => kids.Count;
         public Transform GetChild(int index) => kids[index];
@@ -253,8 +248,6 @@ namespace UnityEngine
             return new Vector3(v.x / ls.x, v.y / ls.y, v.z / ls.z);
         }
 
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         public void Rotate(Vector3 eulers) => lr = (lr * Quaternion.Euler(eulers)).Normalized();
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
         public void SetParent(Transform p) => SetParent(p, true);
@@ -315,7 +308,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1 : 0;
     }
 
     public class SerializeField : Attribute { }

@@ -37,7 +37,6 @@ namespace UnityEngine
         Material mat;
         public bool enabled { get; set; } = true;
         public Material material { get => mat ? mat : mat = new Material(); set => mat = value; }
-        public bool isVisible => Engine.seen.Contains(this);
     }
 
     public class MeshRenderer : Renderer { }
@@ -47,19 +46,13 @@ namespace UnityEngine
     public class Material : Object
     {
         public Texture mainTexture;
-        public Color color = Color.white;
     }
 
     public class Texture : Object { }
 
-    public class Texture2D : Texture { }
-
     public class Sprite : Object { }
 
-    public class TextMesh : Component
-    {
-        public string text = "";
-    }
+    public class TextMesh : Component { }
 
     public class AudioClip : Object { }
 
@@ -67,7 +60,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1, pitch = 1;
-        public bool loop, mute;
+        public bool loop;
         [NonSerialized] bool playing;
         public bool isPlaying => playing;
         public void Play() => playing = true;
@@ -104,7 +97,6 @@ namespace UnityEngine
         public AnimationCurve(params Keyframe[] keys) => this.keys = keys;
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) => new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) => Linear(timeStart, valueStart, timeEnd, valueEnd);
 
         // Linear between keys, held flat outside them.
         public float Evaluate(float time)

@@ -10,8 +10,8 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16,
-        FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        None = 0, FreezePositionX = 2,
+        FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112, FreezeAll = 126
     }
 
     public struct RaycastHit
@@ -33,7 +33,6 @@ namespace UnityEngine
 
     public struct WheelHit
     {
-        public Collider collider;
         public Vector3 point, normal;
         public float forwardSlip, sidewaysSlip;
     }
@@ -313,8 +312,6 @@ namespace UnityEngine
             Add(ref accel, ref deltaV, force, mass, mode);
         }
 
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
-
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
         {
             Add(ref angAccel, ref deltaW, torque, mass * InertiaPerMass, mode);
@@ -481,7 +478,7 @@ namespace UnityEngine
                 dist = h.distance - above;
                 compression = Mathf.Clamp(suspensionDistance + radius - dist, 0, suspensionDistance);
                 compressionSpeed = (compression - old) / dt;
-                hit = new WheelHit { collider = h.collider, point = h.point, normal = n, sidewaysSlip = vs / Mathf.Max(1, Mathf.Abs(vf)) };
+                hit = new WheelHit { point = h.point, normal = n, sidewaysSlip = vs / Mathf.Max(1, Mathf.Abs(vf)) };
             }
             else
             {

@@ -29,13 +29,11 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow
+        Escape = 27,
+        A = 97, B, C, D, E, F, G, H, I, J, K
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
 
     public static class Application
     {
@@ -55,7 +53,6 @@ namespace UnityEngine
         public static void InitState(int seed) => r = new System.Random(seed);
         public static int Range(int min, int max) => min >= max ? min : r.Next(min, max);
         public static float Range(float min, float max) => min + (float)r.NextDouble() * (max - min);
-        public static float value => (float)r.NextDouble();
     }
 
     public static class Debug
@@ -96,8 +93,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => D[key] = value;
         public static void SetFloat(string key, float value) => D[key] = value;
         public static void SetString(string key, string value) => D[key] = value;
-        public static bool HasKey(string key) => D.ContainsKey(key);
-        public static void DeleteAll() => D.Clear();
 
         public static void Save()
         {

@@ -22,8 +22,6 @@ namespace UnityEngine.Events
     {
         UnityAction calls;
         public void AddListener(UnityAction call) => calls += call;
-        public void RemoveListener(UnityAction call) => calls -= call;
-        public void RemoveAllListeners() => calls = null;
         public void Invoke() => calls?.Invoke();
     }
 
@@ -31,8 +29,6 @@ namespace UnityEngine.Events
     {
         UnityAction<T0> calls;
         public void AddListener(UnityAction<T0> call) => calls += call;
-        public void RemoveListener(UnityAction<T0> call) => calls -= call;
-        public void RemoveAllListeners() => calls = null;
         public void Invoke(T0 arg0) => calls?.Invoke(arg0);
     }
 }
@@ -60,20 +56,19 @@ namespace UnityEngine.UI
 
     public struct ColorBlock
     {
-        public Color normalColor, highlightedColor, pressedColor, disabledColor;
+        public Color normalColor, highlightedColor, pressedColor;
 
         public static ColorBlock defaultColorBlock => new ColorBlock
         {
             normalColor = Color.white,
             highlightedColor = new Color(0.96f, 0.96f, 0.96f),
-            pressedColor = new Color(0.78f, 0.78f, 0.78f),
-            disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f)
+            pressedColor = new Color(0.78f, 0.78f, 0.78f)
         };
     }
 
     public struct SpriteState
     {
-        public Sprite highlightedSprite, pressedSprite, disabledSprite;
+        public Sprite pressedSprite, disabledSprite;
     }
 
     [RequireComponent(typeof(RectTransform))]
