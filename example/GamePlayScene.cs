@@ -62,8 +62,7 @@ static class GamePlayScene
         for (int i = 0; i < pools.Length; i++)
             pools[i].tiles = new[] { tiles[next[i]].transform.parent.gameObject };
 
-        // One piece a pool: TilesPooling hides a pool's unpicked pieces, and finds the revive point of
-        // an active piece only.
+        // One piece a pool: TilesPooling hides a pool's unpicked pieces.
         game.Set1 = new LevelSet { ThresholdLevel = 1, MaxPatches = 1 };
         game.Set2 = new LevelSet { MaxPatches = 1 };
         game.Player = rider;

@@ -27,25 +27,17 @@ public static class iTweenUGUI
         }
         tween.from = target.transform.localScale;
         tween.to = (Vector3)args["scale"];
-        tween.time = Convert.ToSingle(args["time"]);
-        tween.elapsed = 0;
+        tween.duration = Convert.ToSingle(args["time"]);
+        tween.ResetToBeginning();
         tween.enabled = true;
     }
 }
 
-public class iTweenScale : MonoBehaviour
+// The same linear tween as TweenPosition's, on the local scale.
+public class iTweenScale : UITweener
 {
-    internal Vector3 from, to;
-    internal float time, elapsed;
-
-    void Update()
+    protected override void Apply(Vector3 value)
     {
-        elapsed += Time.deltaTime;
-        float k = time > 0 ? Mathf.Min(1, elapsed / time) : 1;
-        transform.localScale = Vector3.Lerp(from, to, k);
-        if (k >= 1)
-        {
-            enabled = false;
-        }
+        transform.localScale = value;
     }
 }

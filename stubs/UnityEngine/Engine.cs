@@ -170,7 +170,7 @@ namespace UnityEngine
         internal static void Frame()
         {
             frame++;
-            Time.dt = 0.02f * Time.timeScale;
+            Time.dt = Time.unscaledDeltaTime * Time.timeScale;
             now += Time.dt;
             acc += Time.dt;
             Starts();

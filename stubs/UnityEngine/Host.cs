@@ -46,7 +46,7 @@ namespace UnityEngine
                 Engine.Frame();
         }
 
-        public static void Wait(float seconds) => Step((int)Math.Ceiling(seconds / 0.02 - 1e-3));
+        public static void Wait(float seconds) => Step((int)Math.Ceiling(seconds / Time.unscaledDeltaTime - 1e-3));
         public static void HoldMouse(bool held) => Input.mouse = held;
         public static void PressKey(KeyCode key) => Input.down.Add(key);
         public static void SetAxis(string name, float value) => Input.axes[name] = value;

@@ -131,17 +131,6 @@ namespace UnityEngine
             return true;
         }
 
-        internal static Vector3 LossyScale(Transform t)
-        {
-            Vector3 s = Vector3.one;
-            for (; t != null; t = t.parent)
-            {
-                Vector3 l = t.localScale;
-                s = new Vector3(s.x * l.x, s.y * l.y, s.z * l.z);
-            }
-            return s;
-        }
-
         internal static void Simulate(float dt)
         {
             List<Shape> world = Shapes();
@@ -349,7 +338,7 @@ namespace UnityEngine
             Transform t = transform;
             Vector3 pos = t.position;
             Quaternion rot = t.rotation;
-            Vector3 arm = t.TransformPoint(centerOfMass) - pos, com = pos + arm, lift = Vector3.zero;
+            Vector3 arm = worldCenterOfMass - pos, com = pos + arm, lift = Vector3.zero;
             var floors = new List<Vector3>();
             foreach (Physics.Shape s in world)
             {
@@ -392,21 +381,7 @@ namespace UnityEngine
         public bool isTrigger;
         public bool enabled = true;
 
-        public Rigidbody attachedRigidbody
-        {
-            get
-            {
-                for (Transform t = transform; t != null; t = t.parent)
-                {
-                    Rigidbody rb = t.GetComponent<Rigidbody>();
-                    if (rb != null)
-                    {
-                        return rb;
-                    }
-                }
-                return null;
-            }
-        }
+        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 
         internal virtual Physics.Shape GetShape() => new Physics.Shape { col = this, c = transform.position, r = 0 };
     }
@@ -419,7 +394,7 @@ namespace UnityEngine
         {
             Transform t = transform;
             Quaternion q = t.rotation;
-            Vector3 s = Physics.LossyScale(t);
+            Vector3 s = t.lossyScale;
             return new Physics.Shape
             {
                 col = this, c = t.TransformPoint(center), r = -1, x = q * Vector3.right, y = q * Vector3.up, z = q * Vector3.forward,
