@@ -145,9 +145,14 @@ public class RideJobTests : RideTest
         Run("click Twitter", "click Facebook");
         Assert.True(Logged("OpenURL: http://twitter.com/intent/tweet?text=I+just+scored+" + best + "+in+this+game"));
         Assert.True(Logged("\"I just scored " + best + "\""));
-        Run("click Close");
+        // The crashed bike rests on the track while the popup waits: the fall is no distance ridden.
+        Run("wait 6", "click Close");
         Assert.Equal(GameState.LevelOutOfTimePopup, State);
         Assert.Equal("Best: " + best + " m", TextOf("Best"));
+        Assert.True(Shows(best + " m"));
+        Assert.Equal((best / 10).ToString(), TextOf("CoinsEarned"));
+        Assert.InRange(Play.coveredDistance, best, best + 10);
+        Assert.False(Logged("Milestone"));
         Assert.Equal(best, PlayerPrefs.GetInt("BestDistance"));
     }
 

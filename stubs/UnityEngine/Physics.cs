@@ -146,6 +146,7 @@ namespace UnityEngine
             {
                 rb.Step(dt, world);
             }
+            Contacts(Shapes());
             Triggers(Shapes());
         }
 
@@ -162,6 +163,26 @@ namespace UnityEngine
                 }
             }
             return list;
+        }
+
+        // A moving body's solid box is pushed out of the solid scenery it sinks into, along the axis of least overlap.
+        static void Contacts(List<Shape> all)
+        {
+            foreach (Shape a in all)
+            {
+                if (a.r >= 0 || a.col.isTrigger || (object)a.rb == null || a.rb.isKinematic)
+                {
+                    continue;
+                }
+                foreach (Shape b in all)
+                {
+                    if ((object)b.rb == null && b.r < 0 && !b.col.isTrigger && !ignored[a.col.gameObject.layer, b.col.gameObject.layer]
+                        && Least(a.col.GetShape(), b, out Vector3 n, out float depth))
+                    {
+                        a.rb.Separate(n, depth);
+                    }
+                }
+            }
         }
 
         static void Triggers(List<Shape> all)
@@ -235,25 +256,35 @@ namespace UnityEngine
                 }
                 return (p - q).sqrMagnitude <= ball.r * ball.r;
             }
-            for (int i = 0; i < 3; i++)
+            return Least(a, b, out _, out _);
+        }
+
+        // Boxes overlap unless an axis parts them; n is the axis of least overlap, turned from b towards a.
+        static bool Least(in Shape a, in Shape b, out Vector3 n, out float depth)
+        {
+            Vector3 d = a.c - b.c;
+            n = Vector3.zero;
+            depth = float.PositiveInfinity;
+            for (int k = 0; k < 15; k++)
             {
-                if (Apart(a, b, a.Ax(i), d) || Apart(a, b, b.Ax(i), d))
+                Vector3 m = k < 3 ? a.Ax(k) : k < 6 ? b.Ax(k - 3) : Vector3.Cross(a.Ax((k - 6) / 3), b.Ax(k % 3));
+                if (m.sqrMagnitude < 1e-8f)
+                {
+                    continue;
+                }
+                m = m.normalized;
+                float dm = Vector3.Dot(d, m), o = a.Extent(m) + b.Extent(m) - Mathf.Abs(dm);
+                if (o < 0)
                 {
                     return false;
                 }
-                for (int j = 0; j < 3; j++)
+                if (o < depth)
                 {
-                    Vector3 n = Vector3.Cross(a.Ax(i), b.Ax(j));
-                    if (n.sqrMagnitude > 1e-8f && Apart(a, b, n, d))
-                    {
-                        return false;
-                    }
+                    (depth, n) = (o, dm < 0 ? -m : m);
                 }
             }
             return true;
         }
-
-        static bool Apart(in Shape a, in Shape b, Vector3 n, Vector3 d) => Mathf.Abs(Vector3.Dot(d, n)) > a.Extent(n) + b.Extent(n);
 
         // A collider's world geometry for one step: an oriented box (r < 0) or a sphere of radius r.
         internal struct Shape
@@ -280,7 +311,7 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         // Inertia is isotropic: mass × this, about every axis through the centre of mass.
-        const float InertiaPerMass = 1f;
+        const float InertiaPerMass = 1f, Friction = 0.6f;
 
         public float mass = 1, drag, angularDrag = 0.05f, maxAngularVelocity = 7;
         public Vector3 velocity, angularVelocity, centerOfMass;
@@ -373,6 +404,19 @@ namespace UnityEngine
             }
             t.position = com - arm;
             accel = deltaV = angAccel = deltaW = Vector3.zero;
+        }
+
+        // Pushed out of scenery by depth along its normal n, keeping no velocity into it (no bounce); the
+        // surface's grip, Unity's default friction, takes sliding speed off in step with the speed it stopped.
+        internal void Separate(Vector3 n, float depth)
+        {
+            transform.position += Free(n * depth, constraints, 2);
+            float vn = Vector3.Dot(velocity, n);
+            if (vn < 0)
+            {
+                Vector3 slide = velocity - n * vn;
+                velocity = slide * Mathf.Max(0, 1 + Friction * vn / Mathf.Max(slide.magnitude, 1e-6f));
+            }
         }
     }
 
