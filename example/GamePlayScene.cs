@@ -196,7 +196,7 @@ static class GamePlayScene
     {
         var h = Make.Obj("HUD", null, typeof(RectTransform), typeof(Canvas), typeof(HUDMenu)).GetComponent<HUDMenu>();
         var t = h.transform;
-        Make.Button("Start", t, game.StartGame).GetComponent<RectTransform>().sizeDelta = new Vector2(1920, 1080);
+        Make.Button("Start", t, game.StartGame).GetComponent<RectTransform>().sizeDelta = Host.ScreenSize;
         Make.Button("Pause", t, game.PauseGame);
         h.levelNumber = Make.Text("Level", t, "1");
         h.DistanceText = Make.Text("Distance", t, "0m");

@@ -247,12 +247,17 @@ static class PluginsScene
         Screen<Canvas>("Popup/InappFailed", "Purchase failed", (c, t) => Make.Button("OK", t, () => UnityEngine.Object.Destroy(t.gameObject)));
     }
 
-    // A menu or popup prefab under GameBase/: a canvas named after its state, with the screen's script, a title, and what `fill` adds.
+    // A menu or popup prefab under GameBase/: a canvas named after its state, with its panel, the screen's script, a title, and what `fill` adds.
     static void Screen<T>(string path, string title, Action<T, Transform> fill = null) where T : Component
     {
         Host.Prefab("GameBase/" + path, () =>
         {
             var g = Make.Obj(path.Substring(path.IndexOf('/') + 1), null, typeof(Canvas));
+            // Popups draw over menus, menus over the HUD; each but the main menu, through which the HUD's
+            // full-screen Start takes the tap to ride, lays a full-screen panel under its own buttons.
+            g.GetComponent<Canvas>().sortingOrder = path.StartsWith("Popup") ? 2 : 1;
+            if (typeof(T) != typeof(MainMenu))
+                Make.Image("Panel", g.transform).rectTransform.sizeDelta = Host.ScreenSize;
             var script = g.GetComponent<T>() ?? g.AddComponent<T>();
             Make.Text("Title", g.transform, title);
             fill?.Invoke(script, g.transform);

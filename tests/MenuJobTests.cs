@@ -96,8 +96,9 @@ public class MenuJobTests : GameTest
     public void Vehicles_BrowseBuySelectAndBack()
     {
         Launch(() => UserPrefs.totalCoins = 800);
-        Run("click Vehicles");
+        Run("click Vehicles", "click Pause");
         Assert.Equal(GameState.VehicleSelectMenu, State);
+        Assert.False(Shows("100%"));
         Assert.Equal("1/6", TextOf("Index"));
         Run("drag -450", "wait 0.5");
         Assert.Equal("2/6", TextOf("Index"));
@@ -116,6 +117,7 @@ public class MenuJobTests : GameTest
         Run("click Back");
         Assert.Equal(GameState.MainMenu, State);
         Assert.True(Shows("Tap to ride"));
+        Assert.True(Shows("100%"));
     }
 
     [Fact]

@@ -209,6 +209,8 @@ public class RideJobTests : RideTest
         Crash();
         Run("click NoThanks");
         Assert.Equal(GameState.LevelOutOfTimePopup, State);
+        // The popup's panel keeps the HUD beneath it from every tap.
+        Assert.Equal(new[] { "Claim", "Double", "Restart", "Facebook", "Twitter" }, Host.Buttons().Select(b => b.name));
         Run("click Facebook", "click Twitter");
         Assert.True(Logged("FB: logged in with public_profile, email"));
         Assert.True(Logged("OpenURL: http://twitter.com/intent/tweet"));

@@ -1,12 +1,15 @@
 // Stand-in for the Unity player's side: what the host program and the tests drive the engine with.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.UI;
 
 namespace UnityEngine
 {
     public static class Host
     {
+        // The player's screen in canvas units: a graphic this large takes every tap meant for what is drawn beneath it.
+        public static readonly Vector2 ScreenSize = new Vector2(1920, 1080);
         public static Action<string> Output = Console.WriteLine;
         public static bool QuitRequested;
 
@@ -75,7 +78,25 @@ namespace UnityEngine
             return true;
         }
 
-        public static List<Text> Texts() => Object.ActiveComponents<Text>().FindAll(t => t.en);
-        public static List<Button> Buttons() => Object.ActiveComponents<Button>().FindAll(b => b.en);
+        public static List<Text> Texts() => Object.ActiveComponents<Text>().FindAll(t => t.en && Drawn(t));
+
+        // What a tap reaches: no canvas drawn above the button's own holds a full-screen graphic.
+        public static List<Button> Buttons()
+        {
+            int top = Object.ActiveComponents<Graphic>().Where(g => g.en && Drawn(g) && g.rectTransform.sizeDelta.x >= ScreenSize.x
+                && g.rectTransform.sizeDelta.y >= ScreenSize.y).Select(Order).DefaultIfEmpty(int.MinValue).Max();
+            return Object.ActiveComponents<Button>().FindAll(b => b.en && Drawn(b) && Order(b) >= top);
+        }
+
+        // A disabled canvas draws nothing, nor do the canvases inside it.
+        static bool Drawn(Component c)
+        {
+            for (var t = c.transform; t is not null; t = t.par)
+                if (t.GetComponent<Canvas>() is Canvas k && !k.en)
+                    return false;
+            return true;
+        }
+
+        static int Order(Component c) => c.GetComponentInParent<Canvas>()?.sortingOrder ?? 0;
     }
 }

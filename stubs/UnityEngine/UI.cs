@@ -9,6 +9,7 @@ namespace UnityEngine
     {
         public Camera worldCamera;
         public float planeDistance = 100;
+        public int sortingOrder;
     }
 }
 
