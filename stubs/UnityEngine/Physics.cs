@@ -146,7 +146,7 @@ namespace UnityEngine
             {
                 rb.Step(dt, world);
             }
-            Contacts(Shapes());
+            Contacts(world);
             Triggers(Shapes());
         }
 
@@ -166,6 +166,7 @@ namespace UnityEngine
         }
 
         // A moving body's solid box is pushed out of the solid scenery it sinks into, along the axis of least overlap.
+        // The scenery has no rigidbody, so the shapes taken before the step still hold for it; a body's box is taken anew.
         static void Contacts(List<Shape> all)
         {
             foreach (Shape a in all)
@@ -174,12 +175,14 @@ namespace UnityEngine
                 {
                     continue;
                 }
+                Shape moved = a.col.GetShape();
                 foreach (Shape b in all)
                 {
                     if ((object)b.rb == null && b.r < 0 && !b.col.isTrigger && !ignored[a.col.gameObject.layer, b.col.gameObject.layer]
-                        && Least(a.col.GetShape(), b, out Vector3 n, out float depth))
+                        && Least(moved, b, out Vector3 n, out float depth))
                     {
                         a.rb.Separate(n, depth);
+                        moved = a.col.GetShape();
                     }
                 }
             }
