@@ -51,9 +51,9 @@ static class Make
 
     public static Slider Slider(string name, Transform parent) => Add<Slider>(name, parent);
 
-    // Blank placeholders for the art and the audio.
+    // Blank placeholders for the art and the audio (a second of silence).
     public static Sprite Sprite(string name) => new Sprite { name = name };
-    public static AudioClip Clip(string name) => new AudioClip { name = name };
+    public static AudioClip Clip(string name) => new AudioClip { name = name, length = 1 };
 
     // Sets fields by name at any access level, as the inspector sets serialized fields.
     public static T Set<T>(this T target, string field, object value)

@@ -61,11 +61,10 @@ public class CharacterSelectionMenu : MonoBehaviour
         }
         CoinImage.gameObject.SetActive(!isUnlocked);
 
-        // A locked character disables the button when coins fall short. An unlocked one leaves
-        // interactable as it was.
-        if (!isUnlocked && EventButton)
+        // A locked character disables the button when coins fall short. An unlocked one enables it.
+        if (EventButton)
         {
-            EventButton.interactable = CanBuy();
+            EventButton.interactable = isUnlocked || CanBuy();
 
         }
     }

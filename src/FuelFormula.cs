@@ -25,7 +25,7 @@ public class FuelFormula : MonoBehaviour {
             {
                 if (j == 0)
                 {
-                    Vals[0] = 35f;
+                    Vals[0] = StartVal;
 
                 }
                 else

@@ -53,7 +53,7 @@ public class RectTranslate : MonoBehaviour
 
         if (deathOnComplete)
         {
-            Destroy(gameObject);
+            Destroy(gameObject, GetComponent<AudioSource>().clip.length);
         }
     }
 }

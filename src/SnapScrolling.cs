@@ -73,7 +73,6 @@ public class SnapScrolling : MonoBehaviour
 
 
 
-			// FixedUpdate still loops to panCount, so panCount must not exceed this length.
 			instPans = new GameObject[PreDefinedPrefabs.Length];
 			pansPos = new Vector2[PreDefinedPrefabs.Length];
 			pansScale = new Vector3[PreDefinedPrefabs.Length];
@@ -99,7 +98,7 @@ public class SnapScrolling : MonoBehaviour
 		}
 
 		float nearestPos = float.MaxValue;
-		for (int i = 0; i < panCount; i++)
+		for (int i = 0; i < instPans.Length; i++)
 		{
 			float distance = Mathf.Abs(contentRect.anchoredPosition.x - pansPos[i].x);
 			if (distance < nearestPos)

@@ -50,13 +50,15 @@ public class MenuJobTests : GameTest
     [Fact]
     public void OfflineEarnings_ClaimPaysAndReturnsToTheMainMenu()
     {
-        Launch(() => UserPrefs.lastOpenedAppTime = HoursAgo(1.5));
+        Launch(() => UserPrefs.lastOpenedAppTime = HoursAgo(2.5));
         Assert.Equal(GameState.OfflineRewardPopup, State);
-        Assert.Equal("50", TextOf("OfflineCoins"));
+        Assert.Equal("100", TextOf("OfflineCoins"));
+        // Two taps in one frame claim once.
+        Host.Click("Claim");
         Run("click Claim", "wait 2");
         Assert.Equal(GameState.MainMenu, State);
-        Assert.Equal("50", TextOf("Coins"));
-        Assert.Equal(50, UserPrefs.totalCoins);
+        Assert.Equal("100", TextOf("Coins"));
+        Assert.Equal(100, UserPrefs.totalCoins);
         Assert.False(Shows("Coins earned while away"));
     }
 
@@ -96,6 +98,8 @@ public class MenuJobTests : GameTest
     public void Vehicles_BrowseBuySelectAndBack()
     {
         Launch(() => UserPrefs.totalCoins = 800);
+        // Every predefined panel is selectable whatever panCount the inspector holds.
+        ((GameObject)Resources.Load("GameBase/Menus/VehicleSelectMenu")).GetComponentInChildren<SnapScrolling>().panCount = 1;
         Run("click Vehicles", "click Pause");
         Assert.Equal(GameState.VehicleSelectMenu, State);
         Assert.False(Shows("100%"));

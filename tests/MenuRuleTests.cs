@@ -200,6 +200,8 @@ public class MenuRuleTests : GameTest
         Assert.True(Logged("no active button Select"));
         Assert.False(UserPrefs.charactersUnlockArray[2]);
         Assert.Equal("0", TextOf("Coins"));
+        Run("drag 450");
+        Assert.True(ButtonOf("Select").interactable);
     }
 
     [Fact]

@@ -134,6 +134,7 @@ public class RideJobTests : RideTest
         LaunchRiding();
         Crash();
         Assert.True(Bike.isDead);
+        Assert.True(GameObject.Find("Explosion(Clone)").GetComponent<ParticleSystem>().isPlaying);
         Assert.Equal(GameState.ReviveMenu, State);
         Assert.True(Shows("Revive?"));
         Run("click NoThanks");
@@ -220,6 +221,7 @@ public class RideJobTests : RideTest
         Assert.NotNull(coin);
         Run("wait 0.6");
         Assert.Equal(new Vector3(-800, 480, 0), coin.transform.position);
+        Assert.True(coin.GetComponent<AudioSource>());
         Run("wait 1.1");
         Assert.Equal(GameState.MainMenu, State);
         Assert.True(Shows("Tap to ride"));
@@ -312,6 +314,7 @@ public class RideJobTests : RideTest
         Assert.InRange(Bike.fWheel.localPosition.y, -0.26f, -0.2f);
         Run("wait 1");
         Assert.InRange(Bike.fWheel.localPosition.y, -0.295f, -0.27f);
+        Assert.Equal(Quaternion.Inverse(Bike.transform.rotation).eulerAngles, GameObject.Find("Flag").transform.rotation.eulerAngles);
         var formula = Find<FuelFormula>();
         formula.Check = true;
         Run("wait 0.02");

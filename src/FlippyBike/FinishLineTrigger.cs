@@ -19,7 +19,7 @@ namespace FlippyBike
         // Update is called once per frame
         void Update()
         {
-            transform.Rotate(new Vector3(-wayPoint.transform.rotation.x, -wayPoint.transform.rotation.y, -wayPoint.transform.rotation.z));
+            transform.rotation = Quaternion.Inverse(wayPoint.transform.rotation);
         }
     }
 

@@ -62,6 +62,7 @@ namespace FlippyBike
 
         public void ReceiveOfflineReward()
         {
+            ClaimButton.interactable = false;
             GameManager.instance.ChangeSoundState(SoundState.ButtonClickSound);
             StartCoroutine(CoinsAnimation());
         }
@@ -71,7 +72,7 @@ namespace FlippyBike
             // CoinAnimLoopLimit is a float, so this divides as floats: 20 gives a wait of about
             // 1.33 s.
             yield return new WaitForSeconds(CoinAnimLoopLimit / 15);
-            CoinsManager.instance.AddCoins(PlayerDataController.Instance.playerData.GetOfflineCoinsPerHour());
+            CoinsManager.instance.AddCoins(CoinsManager.instance.OfflineCoins);
             GameManager.instance.ChangeSoundState(SoundState.ButtonClickSound);
             GameManager.instance.ReturnToPreviousSavedState();
             GameBase.AnalyticsManager.instance.LogDesignEvent("OfflineReward:MainMenu");

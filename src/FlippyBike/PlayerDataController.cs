@@ -29,10 +29,5 @@ namespace FlippyBike
         {
             return UserPrefs.CoinsPerFlip;
         }
-
-        public int GetOfflineCoinsPerHour()
-        {
-            return UserPrefs.OfflineCoinsArray[UserPrefs.OfflineCoinsLevel % UserPrefs.OfflineCoinsArray.Length];
-        }
     }
 }

@@ -647,6 +647,8 @@ namespace FlippyBike
             rb.freezeRotation = false;
             isDead = true;
             explosionParticles.transform.position = transform.position;
+            explosionParticles.gameObject.SetActive(true);
+            explosionParticles.Play();
             CameraManager.singleton.target = null;
             StartCoroutine(EndGame());
         }

@@ -21,9 +21,12 @@ namespace UnityEngine
 
         internal Object Dup() => (Object)MemberwiseClone();
 
-        public static void Destroy(Object obj)
+        // With a delay, at the end of the frame in which t seconds of game time have passed.
+        public static void Destroy(Object obj, float t = 0)
         {
-            if (obj)
+            if (obj && t > 0)
+                Engine.later.Add((obj, Engine.now + t));
+            else if (obj)
                 Engine.dq.Add(obj);
         }
 

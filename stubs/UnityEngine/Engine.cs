@@ -19,6 +19,7 @@ namespace UnityEngine
 
         internal static List<GameObject> roots = new List<GameObject>();
         internal static List<Object> dq = new List<Object>();
+        internal static List<(Object o, double at)> later = new List<(Object, double)>();
         internal static List<Inv> invokes = new List<Inv>();
         internal static List<Coroutine> cos = new List<Coroutine>();
         internal static List<(string name, Action build)> scenes = new List<(string, Action)>();
@@ -211,6 +212,11 @@ namespace UnityEngine
             foreach (var s in Object.ActiveComponents<ScrollRect>())
                 s.Tick();
             Visibility();
+            foreach (var d in later.FindAll(d => now + 1e-5 >= d.at))
+            {
+                later.Remove(d);
+                Object.Destroy(d.o);
+            }
             Flush();
             if (load >= 0)
             {
@@ -451,6 +457,7 @@ namespace UnityEngine
             Resources.map.Clear();
             roots.Clear();
             dq.Clear();
+            later.Clear();
             invokes.Clear();
             cos.Clear();
             scenes.Clear();

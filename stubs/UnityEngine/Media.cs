@@ -54,7 +54,10 @@ namespace UnityEngine
 
     public class TextMesh : Component { }
 
-    public class AudioClip : Object { }
+    public class AudioClip : Object
+    {
+        public float length;
+    }
 
     public class AudioSource : Behaviour
     {
