@@ -7,9 +7,8 @@ public class LayerBaseCulling : MonoBehaviour {
 
     void Start () {
 
-        Camera c = GetComponent<Camera>();
         // Indexed by layer number. A 0 entry uses the camera's far clip plane.
-        c.layerCullDistances = layerDistances;
+        GetComponent<Camera>().layerCullDistances = layerDistances;
     }
 
     void Update () {

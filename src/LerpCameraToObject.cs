@@ -15,9 +15,8 @@ public class LerpCameraToObject : MonoBehaviour
     void LateUpdate()
     {
 
-        Vector3 newCam = Player.transform.position;
         // The camera snaps to the player plus Distance every frame, with no smoothing.
-        transform.position = newCam + Distance;
+        transform.position = Player.transform.position + Distance;
 
     }
 }

@@ -57,7 +57,7 @@ public class SnapScrolling : MonoBehaviour
 		{
 			for (int inst = 0; inst < panCount; inst++)
 			{
-				instPans[inst] = (GameObject)Instantiate(panPrefab, transform, false);
+				instPans[inst] = Instantiate(panPrefab, transform, false);
 				if (inst == 0)
 					continue;
 				instPans[inst].transform.localPosition = new Vector2(instPans[inst - 1].transform.localPosition.x + panPrefab.GetComponent<RectTransform>().sizeDelta.x + panOffset, instPans[inst].transform.localPosition.y);
@@ -78,7 +78,7 @@ public class SnapScrolling : MonoBehaviour
 			pansScale = new Vector3[PreDefinedPrefabs.Length];
 			for (int inst = 0; inst < PreDefinedPrefabs.Length; inst++)
 			{
-				instPans[inst] = (GameObject)Instantiate(PreDefinedPrefabs[inst], transform, false);
+				instPans[inst] = Instantiate(PreDefinedPrefabs[inst], transform, false);
 				if (inst == 0)
 					continue;
 				instPans[inst].transform.localPosition = new Vector2(instPans[inst - 1].transform.localPosition.x + PreDefinedPrefabs[inst].GetComponent<RectTransform>().sizeDelta.x + panOffset, instPans[inst].transform.localPosition.y);

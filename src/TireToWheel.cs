@@ -26,13 +26,11 @@ public class TireToWheel : MonoBehaviour
         Vector3 localPosition = wheelTransform.localPosition;
 
         WheelHit hit;
-        hit = new WheelHit();
         if (collider.GetGroundHit(out hit))
         {
 
 
-            var point = collider.transform.InverseTransformPoint(hit.point).y;
-            localPosition.y = point + collider.radius;
+            localPosition.y = collider.transform.InverseTransformPoint(hit.point).y + collider.radius;
 
 
 

@@ -33,8 +33,7 @@ namespace GameBase
         public  GameObject SpawnPopup(GameState state)
         {
             Debug.Log("Test");
-            GameObject x = (GameObject)Instantiate(Resources.Load("GameBase/Popup/" + state.ToString()));
-            return x;
+            return (GameObject)Instantiate(Resources.Load("GameBase/Popup/" + state.ToString()));
         }
 		public void DestroyCurrPopup()
 		{
