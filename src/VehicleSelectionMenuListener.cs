@@ -38,10 +38,10 @@ public class VehicleSelectionMenuListener : MonoBehaviour
 
 
         // Unselected panels sit 150 back on z; the selected one sits at 0.
-        float i = (Index == selectedIndex ? 0 : 150);
+        float z = (Index == selectedIndex ? 0 : 150);
         var v = transform.localPosition;
 
-        transform.localPosition = new Vector3(v.x, v.y, i);
+        transform.localPosition = new Vector3(v.x, v.y, z);
 
     }
 

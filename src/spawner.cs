@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class spawner : MonoBehaviour {
     public GameObject obj;
-    GameObject G;
+    GameObject spawned;
     public Transform target;
 
     bool flag=true;
@@ -26,23 +26,23 @@ public class spawner : MonoBehaviour {
         for (int i = 0; i < 25; i++) {
             var pos = new Vector2(transform.position.x + GeneratedPosition().x, transform.position.y + GeneratedPosition().y);
 
-            G = Instantiate(obj, pos, Quaternion.identity);
+            spawned = Instantiate(obj, pos, Quaternion.identity);
             // Items become siblings of the spawner rather than its children.
-            G.transform.SetParent(transform.parent);
+            spawned.transform.SetParent(transform.parent);
 
-            G.GetComponent<GiveLerp>().target = target;
+            spawned.GetComponent<GiveLerp>().target = target;
            yield return new WaitForSeconds(0.04f);//wait 0.04 seconds before spawning another 
         }
     }
 
-    IEnumerator MyCoroutine()
+    IEnumerator ShrinkSpawned()
     {
         float timeToStart = Time.time;
         while (target.localScale.x != 0.1f)
         {
             //scale from 2 to 0.1 with speed 5
-            float tempTime = Mathf.Lerp(2, 0.1f, (Time.time - timeToStart) * 5);
-            G.transform.localScale = new Vector3(tempTime, tempTime, 1f);
+            float scale = Mathf.Lerp(2, 0.1f, (Time.time - timeToStart) * 5);
+            spawned.transform.localScale = new Vector3(scale, scale, 1f);
             yield return null;
         }
         print("Reached the target.");

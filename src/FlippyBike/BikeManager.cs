@@ -23,10 +23,10 @@ namespace FlippyBike
         public void AssignTexture()
         {
             // Even bike indices pass true and odd ones pass false, e.g. index 3 passes false.
-            bool t = GameBase.UserPrefs.CurrentBikeIndex % 2 == 0;
+            bool bike1 = GameBase.UserPrefs.CurrentBikeIndex % 2 == 0;
             // A bike without a TextureAssigner gets no skin, but the rider is still textured.
             if (currentBike.GetComponent<TextureAssigner>())
-                currentBike.GetComponent<TextureAssigner>().AssignTextureToBike(t);
+                currentBike.GetComponent<TextureAssigner>().AssignTextureToBike(bike1);
             AssignTextureToPlayer();
         }
 

@@ -43,12 +43,11 @@ namespace FlippyBike
         {
             tutorialText.text = Text;
             tutorialText.gameObject.SetActive(b);
-            float time = (b) ? 0f : 1f;
             if (IsFlipTutorial)
             {
                 TutorialBG.SetActive(b);
                 TutorialButton.SetActive(b);
-                Time.timeScale = time; 
+                Time.timeScale = b ? 0f : 1f;
                 if (!b)
                 {
                     // Runs 2 s after unpausing. The name string must match the method, or Invoke
@@ -93,13 +92,13 @@ namespace FlippyBike
             // The cast truncates, so 0.999 shows as 99%.
             FuelPercentage.text = (int)((fuel.value / fuel.maxValue) * 100) + "%";
         }
-        public void Show_Coins_Score(string stars)
+        public void Show_Coins_Score(string score)
         {
             // Places the text over the bike in screen space. This needs a camera tagged
             // MainCamera.
             Vector3 pos = Camera.main.WorldToScreenPoint(BikeManager.instance.currentBike.transform.position) + ScreenOffset;
             CoinsText.rectTransform.position = pos;
-            CoinsText.text = stars;
+            CoinsText.text = score;
             CoinsText.gameObject.SetActive(true);
 
             Invoke("Hide_Text", ShowTime);
@@ -116,10 +115,10 @@ namespace FlippyBike
             // ComboSprites must not be empty.
             ComboImage.sprite = ComboSprites[ComboCount % ComboSprites.Length];
             ComboImage.gameObject.SetActive(true);
-            // Invoked by name, so renaming Hid breaks the hide without any error.
-            Invoke("Hid", .7f);
+            // Invoked by name, so renaming HideComboImage breaks the hide without any error.
+            Invoke("HideComboImage", .7f);
         }
-        void Hid()
+        void HideComboImage()
         {
             ComboImage.gameObject.SetActive(false);
         }
@@ -141,8 +140,7 @@ namespace FlippyBike
         {
             // Simplifies to fuelLeft/maxFuel, so 30 of 120 gives 0.25. maxFuel must not be zero,
             // and the slider is expected to span 0 to 1.
-            float val = 1 - (maxFuel - fuelLeft) / maxFuel;
-            fuel.value = val;
+            fuel.value = 1 - (maxFuel - fuelLeft) / maxFuel;
             UpdateFuelPercentage();
         }
 
@@ -179,8 +177,7 @@ namespace FlippyBike
         {
             // Simplifies to distanceCovered/maxDistance, so 900 of 2880 gives 0.3125. maxDistance
             // must not be zero.
-            float val = 1 - (maxDistance - distanceCovered) / maxDistance;
-            progressBar.value = val;
+            progressBar.value = 1 - (maxDistance - distanceCovered) / maxDistance;
         }
 
     }

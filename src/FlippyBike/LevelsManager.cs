@@ -25,13 +25,12 @@ namespace FlippyBike
 
         public void InitializeLevel()
         {
-            int previousPatches = GameBase.UserPrefs.PreviousPatches;
-            int axtraStep = GameBase.UserPrefs.currentLevel - 1;
+            int extraStep = GameBase.UserPrefs.currentLevel - 1;
             currentLevel = GameBase.UserPrefs.currentLevel;
             GameBase.GamePlayManager.instance.hud.setLevelNumer();
             // Levels 1 and 2 get level×4 patches, later levels get (level−1)×8. Level 1 gives 4,
             // level 2 gives 8, level 3 gives 16 and level 4 gives 24.
-            currentNumberOfPatches = currentLevel > 2 ? axtraStep * 8 : currentLevel * 4;
+            currentNumberOfPatches = currentLevel > 2 ? extraStep * 8 : currentLevel * 4;
             GameBase.UserPrefs.PreviousPatches = currentNumberOfPatches;
             GameBase.UserPrefs.Save();
             // Each patch counts as 180 units, so 16 patches give a track of 2880.

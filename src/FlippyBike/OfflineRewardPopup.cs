@@ -30,10 +30,10 @@ namespace FlippyBike
             yield return new WaitForSeconds(0.1f);
             for (int i = 0; i < CoinAnimLoopLimit; i++)
             {
-                GameObject tempObj = Instantiate(Resources.Load("FlyingCoin") as GameObject);
+                GameObject coin = Instantiate(Resources.Load("FlyingCoin") as GameObject);
                 // Parented to the popup so the coins are destroyed along with it.
-                tempObj.transform.parent = transform;
-                tempObj.GetComponent<RectTranslate>().StartMovement(StartPoint.transform.position, TargetPoint.transform.position, 2);
+                coin.transform.parent = transform;
+                coin.GetComponent<RectTranslate>().StartMovement(StartPoint.transform.position, TargetPoint.transform.position, 2);
                 yield return null;
             }
             StartCoroutine(ProceedNext());
@@ -52,11 +52,11 @@ namespace FlippyBike
         {
             // Polled every frame. Doubling is only possible while a rewarded ad is loaded, and the
             // claim button switches to the green sprites otherwise.
-            bool b = AdsManager.instance.IsRewardedAdLoaded();
+            bool adLoaded = AdsManager.instance.IsRewardedAdLoaded();
             SpriteState st = new SpriteState();
-            st.pressedSprite = !b ? P_Green : P_Blue;
-            DoubleButton.interactable = b;
-            ClaimButton.image.sprite = !b ? Green : Blue;
+            st.pressedSprite = !adLoaded ? P_Green : P_Blue;
+            DoubleButton.interactable = adLoaded;
+            ClaimButton.image.sprite = !adLoaded ? Green : Blue;
             ClaimButton.spriteState = st;
         }
 

@@ -131,7 +131,7 @@ namespace FlippyBike
         [SerializeField] bool isFrontOnJump;
         [SerializeField] bool isRearOnJump;
         public bool AirBorne;
-        float OD;
+        float originalDrag;
 
         [SerializeField] bool IsRecoil;
 
@@ -612,27 +612,25 @@ namespace FlippyBike
             if (isDead) return;
             bikeSounds.HighEngine.gameObject.SetActive(false);
             bikeSounds.LowEngine.gameObject.SetActive(false);
-            BikeAnimation _P = GetComponentInChildren<BikeAnimation>();
+            BikeAnimation rider = GetComponentInChildren<BikeAnimation>();
             Toggle_Driver_BikeCollision(false);
             FlipTrailEffect.SetActive(false);
             Fire_burst.SetActive(false);
-            P = _P.gameObject;
+            P = rider.gameObject;
             // The camera manager is switched off and a plain follow controller tracks the rider's
             // rigidbody instead.
             CameraManager.singleton.enabled = false;
             CameraManager.singleton.gameObject.GetComponent<CameraController>().enabled = true;
-            CameraManager.singleton.gameObject.GetComponent<CameraController>().player = _P.GetComponentInChildren<Rigidbody>().gameObject;
+            CameraManager.singleton.gameObject.GetComponent<CameraController>().player = rider.GetComponentInChildren<Rigidbody>().gameObject;
             rb.AddTorque(Vector3.forward * 1500f, ForceMode.VelocityChange);
             rb.constraints = RigidbodyConstraints.None;
-            float mag = rb.velocity.normalized.magnitude;
-            mag = Mathf.Clamp(mag, 0, 0.6f);
             Vector3 vel = rb.velocity.normalized;
             // The rider is pushed along the bike's travel direction with the vertical part cut to
             // 40%. A near-zero velocity normalizes to zero and gives no push.
-            Vector3 touch = new Vector3(vel.x, vel.y * 0.4f, vel.z);
+            Vector3 push = new Vector3(vel.x, vel.y * 0.4f, vel.z);
 
-            _P.GetComponentInChildren<Rigidbody>().AddForce(touch * PDeathForce * Time.deltaTime, Pmode);
-            _P.GetComponentInChildren<Rigidbody>().AddTorque(touch * (100 * PDeathForce) * Time.deltaTime, Pmode);
+            rider.GetComponentInChildren<Rigidbody>().AddForce(push * PDeathForce * Time.deltaTime, Pmode);
+            rider.GetComponentInChildren<Rigidbody>().AddTorque(push * (100 * PDeathForce) * Time.deltaTime, Pmode);
 
             if (GameBase.SoundManager.instance.IsWoohooPlayingClip()) GameBase.SoundManager.instance.Stop();
 
@@ -743,9 +741,9 @@ namespace FlippyBike
             flipCoins.gameObject.SetActive(false);
         }
 
-        public void Move(bool ooYeah)
+        public void Move(bool isMoving)
         {
-            moving = ooYeah;
+            moving = isMoving;
         }
 
         void CheckJumps()
@@ -860,16 +858,16 @@ namespace FlippyBike
             }
             else
             {
-                // This is scheduled every airborne step. F sets AirBorne only if the bike is still
-                // off the ground 0.4 s later.
-                Invoke(nameof(F), 0.4f);
+                // This is scheduled every airborne step. MarkAirBorne sets AirBorne only if the bike is
+                // still off the ground 0.4 s later.
+                Invoke(nameof(MarkAirBorne), 0.4f);
                 isGrounded = false;
                 LWT.IsPlaced = false;
                 RWT.IsPlaced = false;
             }
         }
 
-        void F()
+        void MarkAirBorne()
         {
             if (!isGrounded)
             {
@@ -880,7 +878,7 @@ namespace FlippyBike
 
         void FixIt()
         {
-            rb.drag = OD;
+            rb.drag = originalDrag;
         }
 
         void BodyRotation()

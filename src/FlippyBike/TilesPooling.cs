@@ -21,7 +21,7 @@ namespace FlippyBike
 			if (other.gameObject.tag == "Player")
 			{
 				PatchManager.instance.patchCount++;
-				int randomTime;
+				int randomIndex;
 
 				if (PatchManager.instance.patchCount == GamePlayManager.instance.levelsManager.currentNumberOfPatches)
 				{
@@ -35,13 +35,13 @@ namespace FlippyBike
 				{
 					// The int overload excludes the upper bound, so the pick is 0..GetMax()-1;
 					// tiles must hold at least GetMax() entries.
-					randomTime = Random.Range(0, GetMax());
+					randomIndex = Random.Range(0, GetMax());
 
-					nextTile = tiles[randomTime];
+					nextTile = tiles[randomIndex];
 
 					for (int i = 0; i < GetMax(); i++)
 					{
-						if (i != randomTime)
+						if (i != randomIndex)
 						{
 							tiles[i].SetActive(false);
 						}

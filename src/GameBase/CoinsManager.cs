@@ -83,8 +83,8 @@ namespace GameBase
                 System.DateTime currTime = System.DateTime.Now;
                 System.DateTime timeFromString;
 
-                long temp5 = long.Parse(UserPrefs.lastOpenedAppTime);
-                timeFromString = System.DateTime.FromBinary(temp5);
+                long binaryTime = long.Parse(UserPrefs.lastOpenedAppTime);
+                timeFromString = System.DateTime.FromBinary(binaryTime);
 
                 System.TimeSpan difference = currTime.Subtract(timeFromString);
                 if (difference.TotalMinutes >= 60)
@@ -110,20 +110,20 @@ namespace GameBase
 
         public string FormatNumber(int number)
         {
-            string temp = string.Empty;
+            string formatted = string.Empty;
             if (number > 1000000)
             {
-                temp = Mathf.Floor(number / 1000000).ToString() + "M";
+                formatted = Mathf.Floor(number / 1000000).ToString() + "M";
             }
             else if (number > 1000)
             {
-                temp = Mathf.Floor(number / 1000).ToString() + "K";
+                formatted = Mathf.Floor(number / 1000).ToString() + "K";
             }
             else
             {
-                temp = number.ToString();
+                formatted = number.ToString();
             }
-            return temp;
+            return formatted;
         }
     }
 }

@@ -43,8 +43,8 @@ namespace GameBase
 
             Destroy(PlayerPhysical);
             Destroy(Player);
-            float tempFuelAmount = CameraManager.singleton.player.distanceCovered;
-            float tempMaxFuelAmount = CameraManager.singleton.player.maxDistanceToCover;
+            float distanceCovered = CameraManager.singleton.player.distanceCovered;
+            float maxDistanceToCover = CameraManager.singleton.player.maxDistanceToCover;
             isGamePlay = true;
             camera.target = PlayerPrefab.transform;
             PlayerPrefab.transform.position = RevivePoint.transform.position;
@@ -55,8 +55,8 @@ namespace GameBase
             AnalyticsManager.instance.LogDesignEvent("Player:Revive");
             PlayerPrefab.SetActive(true);
             BikeManager.instance.SetupStartBike();
-            CameraManager.singleton.player.distanceCovered = tempFuelAmount;
-            CameraManager.singleton.player.maxDistanceToCover = tempMaxFuelAmount;
+            CameraManager.singleton.player.distanceCovered = distanceCovered;
+            CameraManager.singleton.player.maxDistanceToCover = maxDistanceToCover;
             CameraManager.singleton.GetComponent<CameraController>().enabled = false;
             CameraManager.singleton.enabled = true;
             CameraManager.singleton.player.rb.constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezeRotationY | RigidbodyConstraints.FreezeRotationZ;
@@ -64,24 +64,24 @@ namespace GameBase
         }
         #endregion
         #region UpgradeParticles 
-        public void ShowUpgradeParticles(float Time)
+        public void ShowUpgradeParticles(float duration)
         {
-            StartCoroutine(ShowUpgradeParticle(Time));
+            StartCoroutine(ShowUpgradeParticle(duration));
         }
-        IEnumerator ShowUpgradeParticle(float Time)
+        IEnumerator ShowUpgradeParticle(float duration)
         {
             UpgradeParticle.SetActive(true);
-            yield return new WaitForSeconds(Time);
+            yield return new WaitForSeconds(duration);
             UpgradeParticle.SetActive(false);
         }
 
         #endregion
 
         #region Camera Pivot
-        public void SetCameraPivotY(float f)
+        public void SetCameraPivotY(float y)
         {
             Vector3 prevPivotPosition = CameraManager.singleton.activeState.pivotPosition;
-            CameraManager.singleton.activeState.pivotPosition = new Vector3(prevPivotPosition.x, f, prevPivotPosition.z);
+            CameraManager.singleton.activeState.pivotPosition = new Vector3(prevPivotPosition.x, y, prevPivotPosition.z);
         }
         #endregion
 

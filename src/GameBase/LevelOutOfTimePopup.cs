@@ -50,9 +50,9 @@ namespace GameBase
             {
                 // Needs a FlyingCoin prefab under a Resources folder, and the prefab needs a
                 // RectTranslate component.
-                GameObject tempObj = (GameObject)Instantiate(((GameObject)Resources.Load("FlyingCoin")));
-                tempObj.transform.SetParent(transform);
-                tempObj.GetComponent<RectTranslate>().StartMovement(StartPoint.transform.position, TargetPoint.transform.position, 2);
+                GameObject coin = Instantiate((GameObject)Resources.Load("FlyingCoin"));
+                coin.transform.SetParent(transform);
+                coin.GetComponent<RectTranslate>().StartMovement(StartPoint.transform.position, TargetPoint.transform.position, 2);
 
                 yield return null;
             }
@@ -136,12 +136,12 @@ namespace GameBase
         {
             // Polled every frame. Double Coins is usable only while a rewarded ad is loaded, and
             // the claim button uses the blue sprites then and the green ones otherwise.
-            bool x = AdsManager.instance.IsRewardedAdLoaded();
+            bool adLoaded = AdsManager.instance.IsRewardedAdLoaded();
             SpriteState st = new SpriteState();
-            st.pressedSprite = x ? P_Blue : P_Green;
+            st.pressedSprite = adLoaded ? P_Blue : P_Green;
             ClaimButton.spriteState = st;
-            DoubleCoinButton.interactable = x;
-            ClaimButton.image.sprite = x ? Blue : Green;
+            DoubleCoinButton.interactable = adLoaded;
+            ClaimButton.image.sprite = adLoaded ? Blue : Green;
 
             if (Input.GetKeyDown(KeyCode.Escape))
             {

@@ -60,9 +60,9 @@ namespace GameBase
 
         public bool IsWoohooPlayingClip()
         {
-            var CrossingClip = clips[3];
-            soundSource.clip = CrossingClip;
-            return CrossingClip;
+            var woohooClip = clips[3];
+            soundSource.clip = woohooClip;
+            return woohooClip;
         }
 
         public void Stop()
