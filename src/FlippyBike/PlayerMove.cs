@@ -605,7 +605,6 @@ namespace FlippyBike
             }
         }
 
-        [SerializeField]
         public void OnDeath()
         {
             // The guard keeps the death sequence from running twice.
