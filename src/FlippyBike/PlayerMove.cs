@@ -857,8 +857,8 @@ namespace FlippyBike
             }
             else
             {
-                // This is scheduled every airborne step. MarkAirBorne sets AirBorne only if the bike is
-                // still off the ground 0.4 s later.
+                // This is scheduled every airborne step. MarkAirBorne sets AirBorne only if the
+                // bike is still off the ground 0.4 s later.
                 Invoke(nameof(MarkAirBorne), 0.4f);
                 isGrounded = false;
                 LWT.IsPlaced = false;
